@@ -11,6 +11,12 @@ namespace ServerWebRTC
         /// </summary>
         ZalvinorServerWebRTCLib.ServerWebRTC m_objWebRTC;
 
+        public cZalvinorServerWebRTC()
+        {
+            m_objWebRTC = new ZalvinorServerWebRTCLib.ServerWebRTC();
+            m_objWebRTC.OnZalvinorErrorMsg += OnZalvinorErrorMsg;
+        }
+
         public string GetVersionFile()
         {
             return m_objWebRTC.GetVersionFile();
