@@ -68,7 +68,8 @@ namespace ServerWebRTC
 			// Ready http URL for connection
 			string sURL = this.m_objServerWebRTC.BuildWebSocketURL();
 			if (sURL.Length == 0)
-			{
+			{	// No URL: release the server that Initialize started
+				this.m_objServerWebRTC.UnInitialize();
 				return;
 			}
 
