@@ -27,7 +27,6 @@ namespace ZalvinorServerWebRTCLib
         HttpListener m_objListener;
         string m_sURL = "";
         List<WebSocket> m_listClients = new List<WebSocket>();
-        int[] m_arrPortRangeRTP;
         int m_nErrorCode;
         string m_sErrorMsg = "";
 
@@ -157,7 +156,6 @@ namespace ZalvinorServerWebRTCLib
             {
                 return Fail("SetListenPortRangeRTP", 9, "Invalid RTP port range.");
             }
-            m_arrPortRangeRTP = new int[] { nPortMinWebRTC, nPortMaxWebRTC, nPortMinSIP, nPortMaxSIP };
             return true;
         }
 
